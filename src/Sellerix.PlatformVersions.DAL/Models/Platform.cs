@@ -1,0 +1,7 @@
+namespace Sellerix.PlatformVersions.DAL.Models
+{
+    public class Platform
+    {
+        public byte Id { get; set; }
+    }
+}

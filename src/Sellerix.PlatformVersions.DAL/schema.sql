@@ -1,0 +1,3 @@
+CREATE TABLE IF NOT EXISTS platforms (
+    id smallint PRIMARY KEY
+);
