@@ -3,10 +3,7 @@ using log4net.Config;
 using log4net.Core;
 using Newtonsoft.Json;
 using Npgsql;
-using Sellerix.API.Base.DelegatingHandlers;
-using Sellerix.API.Base.Filters;
-using Sellerix.API.Base.Helpers;
-using Sellerix.API.Base.MediaTypeFormatters;
+using Sellerix.API.Example;
 using System;
 using System.Collections.Generic;
 using System.Configuration;
@@ -14,17 +11,15 @@ using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Net.Http.Headers;
-using System.Security.Claims;
 using System.Text;
 using System.Threading;
 using System.Web.Http;
-using System.Web.Http.Controllers;
 using Xunit;
 
 namespace Sellerix.API.Base.Tests
 {
     /// <summary>
-    /// Each job of the library, through Web API's HttpServer configured as an API site configures it.
+    /// Each job of the library, through Web API's HttpServer configured as the example site configures it.
     /// </summary>
     public class ApiTests
     {
@@ -35,11 +30,7 @@ namespace Sellerix.API.Base.Tests
         static ApiTests()
         {
             BasicConfigurator.Configure(Logs);
-            Configuration.MapHttpAttributeRoutes();
-            Configuration.MessageHandlers.Add(new CancelledTaskBugWorkaroundMessageHandler());
-            Configuration.Filters.Add(new ExceptionHandlingAttribute());
-            Configuration.Formatters.Insert(0, new BinaryMediaTypeFormatter());
-            Configuration.Formatters.Insert(1, new JsonMediaTypeFormatter());
+            WebApiConfig.Register(Configuration);
         }
 
         private static HttpResponseMessage Send(HttpRequestMessage request, CancellationToken cancellationToken = default(CancellationToken))
@@ -54,8 +45,7 @@ namespace Sellerix.API.Base.Tests
 
         private static HttpRequestMessage SignedIn(HttpRequestMessage request, string userId)
         {
-            var identity = new ClaimsIdentity(new[] { new Claim(ClaimTypes.NameIdentifier, userId) }, "Test");
-            request.SetRequestContext(new HttpRequestContext { Configuration = Configuration, Principal = new ClaimsPrincipal(identity) });
+            request.Headers.Add("X-USER-ID", userId);
             return request;
         }
 
@@ -94,8 +84,8 @@ namespace Sellerix.API.Base.Tests
         [Fact]
         public void AppIdIsValidOnlyForAGuid()
         {
-            Assert.True(new TestController().IsValidAppId(Guid.NewGuid().ToString()));
-            Assert.False(new TestController().IsValidAppId("app"));
+            Assert.Equal("true", Text(Send(Get("app?id=" + Guid.NewGuid()))));
+            Assert.Equal("false", Text(Send(Get("app?id=app"))));
         }
 
         [Fact]

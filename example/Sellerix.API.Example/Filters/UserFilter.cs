@@ -2,7 +2,7 @@ using Sellerix.API.Base.Filters;
 using System.Web.Http.Controllers;
 using System.Web.Http.Filters;
 
-namespace Sellerix.API.Base.Tests
+namespace Sellerix.API.Example.Filters
 {
     public class UserFilter : BaseCustomFilter
     {
