@@ -180,5 +180,19 @@ namespace Sellerix.API.Base.Tests
             Assert.Equal(mediaType, response.Content.Headers.ContentType.MediaType);
             Assert.Equal("2", response.Content.Headers.GetValues("X-Length").Single());
         }
+
+        [Fact]
+        public void ExampleHostAnswersWithTheStatusHeadersAndBody()
+        {
+            new Thread(() => Program.Main(new[] { "http://127.0.0.1:5123/" })) { IsBackground = true }.Start();
+            Thread.Sleep(2000);
+            var content = new ByteArrayContent(Encoding.UTF8.GetBytes("hi"));
+            content.Headers.ContentType = new MediaTypeHeaderValue("application/json");
+
+            var response = new HttpClient().PostAsync("http://127.0.0.1:5123/api/echo", content).Result;
+            Assert.Equal(new byte[] { 9, 0, 0, 2, 104, 105 }, Bytes(response));
+            Assert.Equal("application/json", response.Content.Headers.ContentType.MediaType);
+            Assert.Equal("2", response.Headers.GetValues("X-Length").Single());
+        }
     }
 }
