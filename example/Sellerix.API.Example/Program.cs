@@ -25,7 +25,17 @@ namespace Sellerix.API.Example
             Console.WriteLine($"Listening on {args[0]}");
 
             while (true)
-                Answer(server, listener.GetContext());
+            {
+                var context = listener.GetContext();
+                try
+                {
+                    Answer(server, context);
+                }
+                catch (Exception)
+                {
+                    context.Response.Abort();
+                }
+            }
         }
 
         private static void Answer(HttpMessageInvoker server, HttpListenerContext context)

@@ -11,6 +11,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Net.Http.Headers;
+using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using System.Web.Http;
@@ -182,6 +183,15 @@ namespace Sellerix.API.Base.Tests
         }
 
         [Fact]
+        public void ByteArrayIsAnsweredAsIs()
+        {
+            var response = Send(Get("bytes"));
+
+            Assert.Equal("application/octet-stream", response.Content.Headers.ContentType.MediaType);
+            Assert.Equal(new byte[] { 104, 105 }, Bytes(response));
+        }
+
+        [Fact]
         public void ExampleHostAnswersWithTheStatusHeadersAndBody()
         {
             new Thread(() => Program.Main(new[] { "http://127.0.0.1:5123/" })) { IsBackground = true }.Start();
@@ -193,6 +203,15 @@ namespace Sellerix.API.Base.Tests
             Assert.Equal(new byte[] { 9, 0, 0, 2, 104, 105 }, Bytes(response));
             Assert.Equal("application/json", response.Content.Headers.ContentType.MediaType);
             Assert.Equal("2", response.Headers.GetValues("X-Length").Single());
+
+            using (var client = new TcpClient("127.0.0.1", 5123) { LingerState = new LingerOption(true, 0) })
+            {
+                var head = Encoding.ASCII.GetBytes("POST /api/echo HTTP/1.1\r\nHost: 127.0.0.1:5123\r\nContent-Type: application/octet-stream\r\nContent-Length: 3000000\r\n\r\n");
+                client.GetStream().Write(head, 0, head.Length);
+                client.GetStream().Write(new byte[3000000], 0, 3000000);
+                client.GetStream().ReadByte();
+            }
+            Assert.Equal(HttpStatusCode.OK, new HttpClient().GetAsync("http://127.0.0.1:5123/api/user").Result.StatusCode);
         }
     }
 }

@@ -45,8 +45,11 @@ namespace Sellerix.API.Example.Controllers
             return ResponseHelper.Response(response);
         }
 
+        [HttpGet, Route("bytes")]
+        public byte[] GetBytes() => Encoding.UTF8.GetBytes("hi");
+
         [HttpPost, Route("echo")]
-        public IHttpOperationResponse PostEcho([FromBody] byte[] body)
+        public CustomHttpOperationResponse PostEcho([FromBody] byte[] body)
         {
             var response = new CustomHttpOperationResponse(9) { Headers = { ["X-Length"] = body.Length.ToString() } };
             response.SetResponse(Encoding.UTF8.GetString(body), 0);

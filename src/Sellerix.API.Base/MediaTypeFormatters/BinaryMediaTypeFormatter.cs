@@ -29,7 +29,7 @@ namespace Sellerix.API.Base.MediaTypeFormatters
 
         public override bool CanWriteType(Type type)
         {
-            return type.IsAssignableFrom(typeof(IHttpOperationResponse));
+            return type == SupportedType || typeof(IHttpOperationResponse).IsAssignableFrom(type);
         }
 
         public override async Task<object> ReadFromStreamAsync(Type type, Stream readStream, HttpContent content, IFormatterLogger formatterLogger)

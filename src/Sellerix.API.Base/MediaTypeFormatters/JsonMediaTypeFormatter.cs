@@ -27,7 +27,7 @@ namespace Sellerix.API.Base.MediaTypeFormatters
 
         public override bool CanWriteType(Type type)
         {
-            return type.IsAssignableFrom(typeof(IHttpOperationResponse));
+            return typeof(IHttpOperationResponse).IsAssignableFrom(type);
         }
 
         public override async Task<object> ReadFromStreamAsync(Type type, Stream readStream, HttpContent content, IFormatterLogger formatterLogger)
