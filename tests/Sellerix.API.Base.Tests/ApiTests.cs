@@ -20,7 +20,7 @@ using Xunit;
 namespace Sellerix.API.Base.Tests
 {
     /// <summary>
-    /// Each job of the library, through Web API's HttpServer configured as the example site configures it.
+    /// Each feature of the library, through Web API's HttpServer configured as the example site configures it.
     /// </summary>
     public class ApiTests
     {
